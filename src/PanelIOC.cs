@@ -5,7 +5,6 @@ using System.Linq;
 using System.Diagnostics;
 using System.Windows.Forms;
 using System.Drawing;
-using EvtDel = System.Action<object, RoboTools.Utilities.EvtArg>;
 using IocompPlot = Iocomp.Instrumentation.Plotting.Plot;
 using IocompAxis = Iocomp.Classes.PlotAxis;
 using IocompView = Iocomp.Classes.PlotDataView;

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Iocomp.Classes;
 using Iocomp.Types;
 using Robo2DataDisplay.Properties;
-using Iocomp.IOTasks;
 using System.ComponentModel;
 
 namespace Robo2DataDisplay

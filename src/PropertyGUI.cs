@@ -2,7 +2,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Iocomp.Instrumentation;
-using Iocomp.Instrumentation.Plot;
 
 namespace Robo2DataDisplay
 {
