@@ -1560,7 +1560,7 @@ namespace Robo2DataDisplay
         {
             if(sender is PlotYAxis)
             {
-                if(lastYMin != yAxisLeft.Min)
+                if((lastYMin != yAxisLeft.Min) || (lastYMax != yAxisLeft.Max))
                 {
                     lastYMin = yAxisLeft.Min;
                     lastYMax = yAxisLeft.Max;

@@ -85,7 +85,7 @@ namespace Robo2DataDisplay
         private double y2Max = double.MinValue;  // Maximum value of data in data stream
 
         /// <summary>
-        /// nudYMinMaxIncrement is also the gap forced between min and max in the y2 validators.
+        /// The gaps forced between min and max by the y and y2 validators.
         /// </summary>
         private static readonly decimal nudYMinMaxIncrement = 10;
         private static readonly decimal nudY2MinMaxIncrement = 1;
@@ -182,7 +182,7 @@ namespace Robo2DataDisplay
                 // Detached so the value taken from the y2 axis does not loop back into the y2 axis
                 // through OnNudY2MinValueChanged.
                 nudY2Min.NumericUpDownWithEnter.ValueChanged -= this.OnNudY2MinValueChanged;
-                this.SetY2Min(value / yAxisUnitFactor, false);
+                this.SetY2Min(value / y2AxisUnitFactor, false);
                 nudY2Min.NumericUpDownWithEnter.ValueChanged += this.OnNudY2MinValueChanged;
             }
         }
@@ -197,7 +197,7 @@ namespace Robo2DataDisplay
                 // Detached so the value taken from the y2 axis does not loop back into the y2 axis
                 // through OnNudY2MaxValueChanged.
                 nudY2Max.NumericUpDownWithEnter.ValueChanged -= this.OnNudY2MaxValueChanged;
-                this.SetY2Max(value / yAxisUnitFactor, false);
+                this.SetY2Max(value / y2AxisUnitFactor, false);
                 nudY2Max.NumericUpDownWithEnter.ValueChanged += this.OnNudY2MaxValueChanged;
             }
         }
@@ -360,9 +360,9 @@ namespace Robo2DataDisplay
             // Validate changes to make sure the max doesn't go less that the min
             if (nudY2Max.NumericUpDownWithEnter.Value <= nudY2Min.NumericUpDownWithEnter.Value)
             {
-                // Max is never left at or below min. It is set to min plus nudYMinMaxIncrement,
-                // which is 10, and then capped at Maximum.
-                nudY2Max.NumericUpDownWithEnter.Value = nudY2Min.NumericUpDownWithEnter.Value + Robo2DataDisplay.PanelIOC2YLongTerm.nudYMinMaxIncrement;
+                // Max is never left at or below min. It is set to min plus nudY2MinMaxIncrement,
+                // which is 1, and then capped at Maximum.
+                nudY2Max.NumericUpDownWithEnter.Value = nudY2Min.NumericUpDownWithEnter.Value + Robo2DataDisplay.PanelIOC2YLongTerm.nudY2MinMaxIncrement;
             }
             if (nudY2Max.NumericUpDownWithEnter.Value > nudY2Max.NumericUpDownWithEnter.Maximum)
             {
@@ -375,9 +375,9 @@ namespace Robo2DataDisplay
             // Validate changes to make sure the max doesn't go less that the min
             if (nudY2Min.NumericUpDownWithEnter.Value >= nudY2Max.NumericUpDownWithEnter.Value)
             {
-                // Min is never left at or above max. It is set to max minus nudYMinMaxIncrement,
+                // Min is never left at or above max. It is set to max minus nudY2MinMaxIncrement,
                 // and then floored at Minimum.
-                nudY2Min.NumericUpDownWithEnter.Value = nudY2Max.NumericUpDownWithEnter.Value - Robo2DataDisplay.PanelIOC2YLongTerm.nudYMinMaxIncrement;
+                nudY2Min.NumericUpDownWithEnter.Value = nudY2Max.NumericUpDownWithEnter.Value - Robo2DataDisplay.PanelIOC2YLongTerm.nudY2MinMaxIncrement;
             }
             if (nudY2Min.NumericUpDownWithEnter.Value < nudY2Min.NumericUpDownWithEnter.Minimum)
             {

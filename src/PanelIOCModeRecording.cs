@@ -572,7 +572,7 @@ namespace Robo2DataDisplay
         }
         public double GetXAxisMin()
         {
-            return plot.XAxes[xAxisID].Min;
+            return (double)plot.XAxes[xAxisID].Min / propGUI.PlotAxisXUnitFactor;
         }
         public double GetYAxisSpan()
         {

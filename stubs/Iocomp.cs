@@ -507,12 +507,17 @@ namespace Iocomp.Instrumentation.Plotting
         public double UpdateFrameRate { get; set; }
         public Color DefaultGridLineColor { get; set; }
 
+        /// <summary>True from BeginUpdate to the next EndUpdate.</summary>
+        public bool Updating { get; private set; }
+
         public void BeginUpdate()
         {
+            Updating = true;
         }
 
         public void EndUpdate()
         {
+            Updating = false;
         }
     }
 
