@@ -120,20 +120,20 @@ namespace Robo2DataDisplay
                 switch (this.TraceStyle)
                 {
                     case enTraceStyle.Line:
-                        this.plot.Channels.Trace[traceID].Visible = true;
-                        this.plot.Channels.Trace[traceID].Markers.Visible = false;
+                        this.GetTrace(traceID).Visible = true;
+                        this.GetTrace(traceID).Markers.Visible = false;
                         break;
                     case enTraceStyle.Marker:
-                        this.plot.Channels.Trace[traceID].Visible = false;
-                        this.plot.Channels.Trace[traceID].Markers.Visible = true;
+                        this.GetTrace(traceID).Visible = false;
+                        this.GetTrace(traceID).Markers.Visible = true;
                         break;
                     case enTraceStyle.MarkerAndTrace:
-                        this.plot.Channels.Trace[traceID].Visible = true;
-                        this.plot.Channels.Trace[traceID].Markers.Visible = true;
+                        this.GetTrace(traceID).Visible = true;
+                        this.GetTrace(traceID).Markers.Visible = true;
                         break;
                     default:
-                        this.plot.Channels.Trace[traceID].Visible = true;
-                        this.plot.Channels.Trace[traceID].Markers.Visible = false;
+                        this.GetTrace(traceID).Visible = true;
+                        this.GetTrace(traceID).Markers.Visible = false;
                         break;
                 }
 
