@@ -11,17 +11,12 @@ namespace Robo2DataDisplay
     public class PanelToolStrip : Panel
     {
         private List<ToolStrip> toolStrips = new List<ToolStrip>();
-        private Padding paddingControls = new Padding(0);
 
         /// <summary>Size given to tool strip items added with a size, e.g. combo boxes.</summary>
         protected Size defaultComboboxSize = new Size(100, 21);
 
         /// <summary>Space kept free between the panel border and its content.</summary>
-        public Padding PaddingControls
-        {
-            get { return paddingControls; }
-            set { paddingControls = value; }
-        }
+        public Padding PaddingControls { get; set; }
 
         /// <summary>
         /// The client area less PaddingControls and less the tool strips docked on it.
@@ -30,9 +25,8 @@ namespace Robo2DataDisplay
         {
             get
             {
-                Rectangle rect = ClientRectangle;
-                rect = new Rectangle(rect.Left + paddingControls.Left, rect.Top + paddingControls.Top,
-                    rect.Width - paddingControls.Horizontal, rect.Height - paddingControls.Vertical);
+                Rectangle rect = new Rectangle(PaddingControls.Left, PaddingControls.Top,
+                    ClientSize.Width - PaddingControls.Horizontal, ClientSize.Height - PaddingControls.Vertical);
                 foreach (ToolStrip toolStrip in toolStrips)
                 {
                     switch (toolStrip.Dock)

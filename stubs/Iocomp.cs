@@ -338,11 +338,6 @@ namespace Iocomp.Classes
             return xs[index];
         }
 
-        public double GetY(int index)
-        {
-            return ys[index];
-        }
-
         public void Clear()
         {
             xs.Clear();

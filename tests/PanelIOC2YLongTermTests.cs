@@ -21,9 +21,9 @@ public class PanelIOC2YLongTermTests
         Assert.Equal(3, channels[0].Count);
         Assert.Equal(2.0, channels[0].GetX(0), 9);
         Assert.Equal(3.0, channels[0].GetX(2), 9);
-        Assert.Equal(9, channels[0].GetY(2));
+        Assert.Equal(9, channels[0].YMax);
         Assert.Equal(3.0, channels[1].GetX(2), 9);
-        Assert.Equal(18, channels[1].GetY(2));
+        Assert.Equal(18, channels[1].YMax);
         Assert.Equal(0, channels[2].Count);
     }
 

@@ -85,7 +85,7 @@ public class PanelIOCModeTests
         panel.ReplaceTrace(1, 3, 1, new List<int> { 7, 8 }, 10);
         Assert.Equal(2, channels[0].Count);
         Assert.Equal(10, channels[0].GetX(1));
-        Assert.Equal(8, channels[0].GetY(1));
+        Assert.Equal(8, channels[0].YMax);
 
         panel.DisplayMode = PanelIOCMode.enDisplayMode.Concatenate;
         panel.AddRawDataSegment(1, 3, 1, 0, new[] { 1 }, 10);

@@ -23,7 +23,7 @@ public class PanelIOCSimpleTests
         Assert.Equal(Color.Black, channels[first].Color);
         Assert.Equal(Color.Red, channels[second].Color);
         Assert.Equal(1.5, channels[second].GetX(0));
-        Assert.Equal(2.5, channels[second].GetY(0));
+        Assert.Equal(2.5, channels[second].YMax);
         panel.RemoveChannels();
         Assert.Equal(0, channels.Count);
         Assert.Equal(0, panel.AddChannel());
@@ -92,7 +92,7 @@ public class PanelIOCSimpleTests
         Assert.Equal(2, panel.AddChannel());
         panel.AddXYDataToChannel(2, new List<Point> { new Point(1, 10), new Point(2, 20) });
         Assert.Equal(0, channels["1"].Count);
-        Assert.Equal(20, channels["2"].GetY(1));
+        Assert.Equal(20, channels["2"].YMax);
 
         channels.Trace[1].ClickDataPoint(1);
         channels.Trace[1].ClickDataPoint(-1);
