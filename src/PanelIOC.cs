@@ -1315,9 +1315,9 @@ namespace Robo2DataDisplay
             int dpref = e.Index;
             if(dpref != -1 && tref != -1)
             {
-                // GetX is in axis units and is converted to source units with truncation. Example:
-                // 2.5 with factor 0.001 gives 2500.
-                long ts = (long)(traces[tref].GetX(dpref) / xAxisUnitFactor);
+                // GetX is in axis units and is converted to source units, rounded to the nearest.
+                // Example: 2.5 with factor 0.001 gives 2500.
+                long ts = (long)Math.Round(traces[tref].GetX(dpref) / xAxisUnitFactor);
                 if(EvtDataPointClick != null)
                 {
                     EvtDataPointClick(this, new DataPointClickEventArgs(tref, dpref, ts));
@@ -1445,14 +1445,16 @@ namespace Robo2DataDisplay
         #region extra scaling methods
         public Tuple<double, double> GetMinMaxXDataValue(out bool empty)
         {
-            // Starts at the opposite extremes so the first channel replaces both values. With no
-            // traces it returns (MaxValue, MinValue) and empty stays true.
+            // Starts at the opposite extremes so the first channel with data replaces both values.
+            // With no data it returns (MaxValue, MinValue) and empty stays true.
             double min = double.MaxValue;
             double max = double.MinValue;
             empty = true;
             foreach(var channel in traces)
             {
-                empty = channel.Value.Count == 0;
+                if(channel.Value.Count == 0)
+                    continue;
+                empty = false;
                 if(channel.Value.XMin < min)
                     min = channel.Value.XMin;
                 if(channel.Value.XMax > max)
@@ -1495,9 +1497,12 @@ namespace Robo2DataDisplay
             double yMin = double.MaxValue;
             double yMax = double.MinValue;
             bool empty = true;
+            // Only the traces with data that are bound to this axis count.
             foreach(var channel in traces)
             {
-                empty = channel.Value.Count == 0;
+                if(channel.Value.Count == 0 || channel.Value.YAxisName != plot.YAxes[yAxisIndex].Name)
+                    continue;
+                empty = false;
                 if(channel.Value.YMin < yMin)
                     yMin = channel.Value.YMin;
                 if(channel.Value.YMax > yMax)

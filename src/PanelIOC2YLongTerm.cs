@@ -554,11 +554,10 @@ namespace Robo2DataDisplay
             int inc = (int)nudYMin.NumericUpDownWithEnter.Increment;
             try
             {
-                // The scaled value is divided by the increment, truncated to int (toward zero) and
-                // multiplied back, so the box lands on a multiple of the increment. Example: -65
-                // with an increment of 10 gives -6.5, then -6, then -60. Math.Floor then acts on a
-                // whole number and changes nothing.
-                nudYMin.NumericUpDownWithEnter.Value = (int)Math.Floor((double)((int)((min2 * yAxisUnitFactor) / inc) * inc));
+                // The scaled value is divided by the increment, rounded down and multiplied back,
+                // so the box lands on a multiple of the increment. Example: -65 with an increment
+                // of 10 gives -6.5, then -7, then -70.
+                nudYMin.NumericUpDownWithEnter.Value = (int)Math.Floor((min2 * yAxisUnitFactor) / inc) * inc;
             }
             catch (ArgumentOutOfRangeException exp)
             {
@@ -587,10 +586,9 @@ namespace Robo2DataDisplay
             int inc = (int)nudYMax.NumericUpDownWithEnter.Increment;
             try
             {
-                // The value is truncated toward zero to a multiple of the increment. Example:
-                // 1234.5 with an increment of 10 gives 1230. Math.Ceiling acts on a whole number
-                // and changes nothing.
-                nudYMax.NumericUpDownWithEnter.Value = (int)Math.Ceiling((double)((int)((max2 * yAxisUnitFactor) / inc) * inc));
+                // The value is rounded up to a multiple of the increment. Example: 1234.5 with an
+                // increment of 10 gives 1240.
+                nudYMax.NumericUpDownWithEnter.Value = (int)Math.Ceiling((max2 * yAxisUnitFactor) / inc) * inc;
             }
             catch (ArgumentOutOfRangeException exp)
             {
@@ -617,9 +615,8 @@ namespace Robo2DataDisplay
             int inc = (int)nudY2Min.NumericUpDownWithEnter.Increment;
             try
             {
-                // The value is truncated toward zero to a multiple of the y2 increment, which is
-                // 1, so only the fraction is dropped.
-                nudY2Min.NumericUpDownWithEnter.Value = (int)Math.Floor((double)((int)((min2 * y2AxisUnitFactor) / inc) * inc));
+                // The value is rounded down to a multiple of the y2 increment, which is 1.
+                nudY2Min.NumericUpDownWithEnter.Value = (int)Math.Floor((min2 * y2AxisUnitFactor) / inc) * inc;
             }
             catch (ArgumentOutOfRangeException exp)
             {
@@ -645,7 +642,7 @@ namespace Robo2DataDisplay
             int inc = (int)nudY2Max.NumericUpDownWithEnter.Increment;
             try
             {
-                nudY2Max.NumericUpDownWithEnter.Value = (int)Math.Ceiling((double)((int)((max2 * y2AxisUnitFactor) / inc) * inc));
+                nudY2Max.NumericUpDownWithEnter.Value = (int)Math.Ceiling((max2 * y2AxisUnitFactor) / inc) * inc;
             }
             catch (ArgumentOutOfRangeException exp)
             {
@@ -663,6 +660,7 @@ namespace Robo2DataDisplay
             {
                 plot.XAxes[this.xAxisID].Min = propGUI.PlotAxisXMin * propGUI.PlotAxisXUnitFactor;
                 plot.XAxes[this.xAxisID].Span = propGUI.PlotAxisXSpan * propGUI.PlotAxisXUnitFactor;
+                this.xAxisUnitFactor = propGUI.PlotAxisXUnitFactor;
             }
         }
 
@@ -680,7 +678,7 @@ namespace Robo2DataDisplay
             this.YSpan = yAxisMaxValue;
 
             this.lastYMin = YMin * this.yAxisUnitFactor;
-            this.lastYMax = (YSpan - YMin) * this.yAxisUnitFactor;
+            this.lastYMax = (YMin + YSpan) * this.yAxisUnitFactor;
         }
 
         private void OnNudYMaxValueChanged(object sender, EventArgs e)
@@ -711,7 +709,7 @@ namespace Robo2DataDisplay
             this.Y2Span = yAxisMaxValue;
 
             this.lastY2Min = Y2Min * this.y2AxisUnitFactor;
-            this.lastY2Max = (Y2Span - Y2Min) * this.y2AxisUnitFactor;
+            this.lastY2Max = (Y2Min + Y2Span) * this.y2AxisUnitFactor;
         }
 
         private void OnNudY2MaxValueChanged(object sender, EventArgs e)

@@ -352,10 +352,9 @@ namespace Robo2DataDisplay
             int increment = (int)nudYMin.NumericUpDownWithEnter.Increment;
             try
             {
-                // Rounds toward zero onto a multiple of the increment, e.g. min2 = -1234 nA with
-                // increment 10 gives -123 * 10 = -1230; the Floor acts on a value that is already
-                // whole.
-                nudYMin.NumericUpDownWithEnter.Value = (decimal)(int)Math.Floor((double)((int)(min2 * yAxisUnitFactor / increment) * increment));
+                // Rounds down onto a multiple of the increment, e.g. min2 = -1234 nA with
+                // increment 10 gives -124 * 10 = -1240.
+                nudYMin.NumericUpDownWithEnter.Value = (decimal)(int)Math.Floor(min2 * yAxisUnitFactor / increment) * increment;
             }
             catch (ArgumentOutOfRangeException)
             {
@@ -377,9 +376,9 @@ namespace Robo2DataDisplay
             int increment = (int)nudYMax.NumericUpDownWithEnter.Increment;
             try
             {
-                // Same rounding toward zero onto the increment as SetMin, e.g. 1237 with increment
-                // 10 gives 1230; Ceiling adds nothing to a whole value.
-                nudYMax.NumericUpDownWithEnter.Value = (decimal)(int)Math.Ceiling((double)((int)(max2 * yAxisUnitFactor / increment) * increment));
+                // Rounds up onto a multiple of the increment, e.g. 1237 with increment 10 gives
+                // 1240.
+                nudYMax.NumericUpDownWithEnter.Value = (decimal)(int)Math.Ceiling(max2 * yAxisUnitFactor / increment) * increment;
             }
             catch (ArgumentOutOfRangeException)
             {
@@ -514,7 +513,7 @@ namespace Robo2DataDisplay
             YMin = (double)(double)((NumericUpDown)sender).Value / yAxisUnitFactor;
             YSpan = yMaxShift;
             lastYMin = YMin * yAxisUnitFactor;
-            lastYMax = (YSpan - YMin) * yAxisUnitFactor;
+            lastYMax = (YMin + YSpan) * yAxisUnitFactor;
         }
         private void OnNudYMaxValueChanged(object sender, EventArgs e)
         {
@@ -608,7 +607,7 @@ namespace Robo2DataDisplay
                 }
                 else
                 {
-                    RemoveChannelTraces();
+                    RemoveChannelTraces(chID);
                     traceID = AddChannelTrace(chID, wellID, recordingID);
                 }
             }

@@ -468,14 +468,15 @@ namespace Iocomp.Classes
         }
     }
 
-    /// <summary>Carries out the plot's toolbar commands; here it records the mode chosen.</summary>
+    /// <summary>Carries out the plot's toolbar commands; here it records the mode chosen. The zoom
+    /// box command switches zoom-box mode on, and off again when it is on.</summary>
     public class PlotToolBarAdapter
     {
         public PlotToolBarCommandStyle Mode { get; private set; }
 
         public void DoButtonClickZoomBox()
         {
-            Mode = PlotToolBarCommandStyle.ZoomBox;
+            Mode = Mode == PlotToolBarCommandStyle.ZoomBox ? PlotToolBarCommandStyle.Select : PlotToolBarCommandStyle.ZoomBox;
         }
 
         public void DoButtonClickSelect()

@@ -48,6 +48,21 @@ public class PanelIOC2YLongTermTests
     }
 
     [Fact]
+    public void UndoZoomLeavesZoomBoxMode()
+    {
+        var panel = new PanelIOC2YLongTerm(new PropertyGUI2Y());
+        var simple = new PanelIOCSimple(new PropertyGUIMode());
+
+        PanelParts.Click(panel, "Zoom Box");
+        PanelParts.Click(panel, "Undo Zoom");
+        PanelParts.Click(simple, "Zoom Box");
+        PanelParts.Click(simple, "Undo Zoom");
+
+        Assert.NotEqual(PlotToolBarCommandStyle.ZoomBox, PanelParts.PlotOf(panel).ToolBarAdapter.Mode);
+        Assert.NotEqual(PlotToolBarCommandStyle.ZoomBox, PanelParts.PlotOf(simple).ToolBarAdapter.Mode);
+    }
+
+    [Fact]
     public void XRangeBoxSetsTheSpan()
     {
         var panel = new PanelIOC2YLongTerm(new PropertyGUI2Y());
@@ -58,6 +73,18 @@ public class PanelIOC2YLongTermTests
 
         Assert.Equal(0, plot.XAxes[0].Min);
         Assert.Equal(30, plot.XAxes[0].Span, 9);
+    }
+
+    [Fact]
+    public void XRangeBoxAlsoSetsTheUnitOfNewData()
+    {
+        var panel = new PanelIOC2YLongTerm(new PropertyGUI2Y(new[] { "500 ms", "10 s", "2 min" }, "10 s"));
+        panel.AddChannel(1);
+
+        PanelParts.Item<ToolStripComboBox>(panel, "Set X Axis").SelectedItem = "500 ms";
+        panel.AddRawDataSegment(1, 100000, new[] { 1 }, 1);
+
+        Assert.Equal(100, PanelParts.PlotOf(panel).Channels[0].GetX(0), 9);
     }
 
     [Fact]
@@ -72,13 +99,27 @@ public class PanelIOC2YLongTermTests
         PanelParts.Click(panel, "Track Minimum");
         Assert.True(panel.IsTrackYMinEnabled());
         Assert.False(minBox.Enabled);
-        Assert.Equal(-60, plot.YAxes[0].Min);
+        Assert.Equal(-70, plot.YAxes[0].Min);
         panel.AddRawDataSegment(1, 2, new[] { -125 }, 1);
-        Assert.Equal(-120, plot.YAxes[0].Min);
+        Assert.Equal(-130, plot.YAxes[0].Min);
 
         PanelParts.Click(panel, "Track Maximum");
-        Assert.Equal(230, plot.YAxes[0].Max);
-        Assert.Equal(-120, minBox.Value);
+        Assert.Equal(240, plot.YAxes[0].Max);
+        Assert.Equal(-130, minBox.Value);
+    }
+
+    [Fact]
+    public void ASpanAfterAMinBoxEditStillMovesTheMaxBoxes()
+    {
+        var panel = new PanelIOC2YLongTerm(new PropertyGUI2Y());
+
+        PanelParts.Box(panel, "Minimum Y Axis Current").Value = -100;
+        panel.YSpan = 300;
+        PanelParts.Box(panel, "Minimum Y Axis Voltage").Value = -10;
+        panel.Y2Span = 30;
+
+        Assert.Equal(200, PanelParts.Box(panel, "Maximum Y Axis Current").Value);
+        Assert.Equal(20, PanelParts.Box(panel, "Maximum Y Axis Voltage").Value);
     }
 
     [Fact]

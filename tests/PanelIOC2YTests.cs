@@ -85,4 +85,23 @@ public class PanelIOC2YTests
         Assert.Equal(-1, plot.YAxes[1].Min, 9);
         Assert.Equal(101.01, plot.YAxes[1].Max, 9);
     }
+
+    [Fact]
+    public void ZoomToFitYAndY2TakeOnlyTheTracesOfTheirAxis()
+    {
+        var panel = new PanelIOC2YLongTerm(new PropertyGUI2Y());
+        var plot = PanelParts.PlotOf(panel);
+        panel.AddChannel(1);
+        panel.AddChannelY2(2);
+        panel.AddRawDataSegment(1, 0, new[] { -20, 50 }, 1);
+        panel.AddRawDataSegment(2, 0, new[] { 1000, 3000 }, 1);
+
+        panel.ZoomToFitY();
+        panel.ZoomToFitY2();
+
+        Assert.Equal(-20.7, plot.YAxes[0].Min, 9);
+        Assert.Equal(50.707, plot.YAxes[0].Max, 9);
+        Assert.Equal(980, plot.YAxes[1].Min, 9);
+        Assert.Equal(3020.2, plot.YAxes[1].Max, 9);
+    }
 }

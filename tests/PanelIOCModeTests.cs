@@ -93,6 +93,28 @@ public class PanelIOCModeTests
     }
 
     [Fact]
+    public void SingleModeReplacesOnlyTheTracesOfTheChannelThatGetsANewWell()
+    {
+        var panel = new PanelIOCModeRecording(new PropertyGUIMode());
+        var channels = PanelParts.PlotOf(panel).Channels;
+        panel.DisplayMode = PanelIOCMode.enDisplayMode.Single;
+        panel.AddChannel(1);
+        panel.AddChannel(2);
+        panel.AddRawDataSegment(1, 2, 1, 0, new[] { 1 }, 1);
+        panel.AddRawDataSegment(2, 2, 1, 0, new[] { 2 }, 1);
+
+        panel.AddRawDataSegment(1, 3, 1, 0, new[] { 11 }, 1);
+        panel.AddRawDataSegment(2, 3, 1, 0, new[] { 12 }, 1);
+        panel.AddRawDataSegment(1, 3, 1, 10, new[] { 13 }, 1);
+
+        Assert.Equal(2, channels.Count);
+        Assert.Equal(10, channels[0].GetX(1));
+        Assert.Equal(13, channels[0].YMax);
+        Assert.Equal(1, channels[1].Count);
+        Assert.Equal(12, channels[1].YMax);
+    }
+
+    [Fact]
     public void ToolbarTracksZoomsAndTracksY()
     {
         var panel = new PanelIOCModeRecording(new PropertyGUIMode());
@@ -116,10 +138,10 @@ public class PanelIOCModeTests
         PanelParts.Click(panel, "Track Maximum");
         Assert.True(panel.IsTrackYMinEnabled());
         Assert.True(panel.IsTrackYMaxEnabled());
-        Assert.Equal(-60, plot.YAxes[0].Min);
-        Assert.Equal(220, plot.YAxes[0].Max);
+        Assert.Equal(-70, plot.YAxes[0].Min);
+        Assert.Equal(230, plot.YAxes[0].Max);
         panel.AddRawDataSegment(1, 1, 1, 200, new[] { 345 }, 100);
-        Assert.Equal(340, plot.YAxes[0].Max);
+        Assert.Equal(350, plot.YAxes[0].Max);
         PanelParts.Click(panel, "Track Maximum");
         Assert.True(PanelParts.Box(panel, "Maximum Y Axis").Enabled);
 
@@ -147,6 +169,18 @@ public class PanelIOCModeTests
         panel.ToolBarNudYMaxMaximum = 500;
         Assert.Equal(-50, maxBox.Minimum);
         Assert.Equal(500, maxBox.Maximum);
+    }
+
+    [Fact]
+    public void ASpanAfterAMinBoxEditStillMovesTheMaxBox()
+    {
+        var panel = new PanelIOCModeRecording(new PropertyGUIMode());
+
+        // The axis starts at 0..1, so the box edit gives -100..1 and the span -100..201.
+        PanelParts.Box(panel, "Minimum Y Axis").Value = -100;
+        panel.YSpan = 301;
+
+        Assert.Equal(210, PanelParts.Box(panel, "Maximum Y Axis").Value);
     }
 
     [Fact]
@@ -227,7 +261,7 @@ public class PanelIOCModeTests
 
         Assert.Equal(1, plot.Channels.Count);
         Assert.False(plot.Channels[0].Visible);
-        Assert.Equal(50, plot.YAxes[0].Max);
+        Assert.Equal(60, plot.YAxes[0].Max);
     }
 
     [Fact]

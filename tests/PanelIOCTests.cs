@@ -131,6 +131,22 @@ public class PanelIOCTests
     }
 
     [Fact]
+    public void DataPointClickRoundsTheTimeStampToTheNearest()
+    {
+        var prop = new PropertyGUIMode();
+        prop.PlotAxisXUnitFactor = 1E-6;
+        var panel = new PanelIOCModeRecording(prop);
+        var events = new List<PanelIOC.DataPointClickEventArgs>();
+        panel.EvtDataPointClick += (sender, e) => events.Add(e);
+        panel.AddChannel(1);
+        panel.AddRawDataSegment(1, 1, 1, 1001000, new[] { 1, 2 }, 2000);
+
+        PanelParts.PlotOf(panel).Channels.Trace[0].ClickDataPoint(0);
+
+        Assert.Equal(1001000, events.Single().TimeStamp);
+    }
+
+    [Fact]
     public void AxisChangesRaiseBoundsEventsAlsoForTheYMaximumAlone()
     {
         var panel = NewPanel();
@@ -182,6 +198,27 @@ public class PanelIOCTests
         Assert.Equal(1001.002002, plot.XAxes[0].Max, 9);
         Assert.Equal(49.49, plot.YAxes[0].Min, 9);
         Assert.Equal(50.5101, plot.YAxes[0].Max, 9);
+    }
+
+    [Fact]
+    public void ZoomToFitCountsNoTraceWithoutData()
+    {
+        var panel = new PanelIOCModeRecording(new PropertyGUIMode());
+        var plot = PanelParts.PlotOf(panel);
+        panel.AddChannel(1);
+        panel.AddChannel(2);
+        panel.AddChannel(3);
+        panel.AddChannelTrace(1, 1, 1);
+        panel.AddRawDataSegment(2, 1, 1, 2000, new[] { -20, 50 }, 200);
+        panel.AddChannelTrace(3, 1, 1);
+
+        panel.ZoomToFitX();
+        panel.ZoomToFitY();
+
+        Assert.Equal(1999.8, plot.XAxes[0].Min, 9);
+        Assert.Equal(2200.2002, plot.XAxes[0].Max, 9);
+        Assert.Equal(-20.7, plot.YAxes[0].Min, 9);
+        Assert.Equal(50.707, plot.YAxes[0].Max, 9);
     }
 
     [Fact]
