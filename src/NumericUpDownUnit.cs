@@ -72,6 +72,9 @@ namespace Robo2DataDisplay
             if (e.KeyCode == Keys.Return)
             {
                 SetValueFromText();
+                // Rebuilt also when Value did not change, such as a number clamped to a Maximum
+                // that Value already held.
+                UpdateEditText();
             }
             else if (e.KeyCode == Keys.Tab)
             {
@@ -89,6 +92,16 @@ namespace Robo2DataDisplay
         protected override void OnValueChanged(EventArgs e)
         {
             base.OnValueChanged(e);
+        }
+
+        /// <summary>
+        /// Leaving the box, also by a mouse click, commits the typed text before the base class
+        /// rebuilds the text from Value.
+        /// </summary>
+        protected override void OnLostFocus(EventArgs e)
+        {
+            SetValueFromText();
+            base.OnLostFocus(e);
         }
 
         protected override void OnValidating(CancelEventArgs e)

@@ -163,22 +163,20 @@ namespace Robo2DataDisplay
                 // Y is forced back to the middle after every bounds change, so a drag can only
                 // move the rectangle horizontally.
                 ROIAnnotation.Y = 0.5;
-                if(LeftBoundedToZero)
+                // Each bound holds on its own; without data there is no last sample to stop at.
+                if(LeftBoundedToZero && ROIAnnotation.Left < 0)
+                    ROIAnnotation.X = ROIAnnotation.Width / 2;
+                else if(RightBoundedToMax)
                 {
-                    if(ROIAnnotation.Left < 0)
-                        ROIAnnotation.X = ROIAnnotation.Width / 2;
-                    else if(RightBoundedToMax)
+                    bool empty;
+                    var maxMinRightLimits = plotPanel.GetMinMaxXDataValue(out empty);
+                    if(!empty && ROIAnnotation.Right > maxMinRightLimits.Item2)
                     {
-                        bool unused;
-                        var maxMinRightLimits = plotPanel.GetMinMaxXDataValue(out unused);
-                        if(ROIAnnotation.Right > maxMinRightLimits.Item2)
-                        {
-                            Double rightNew = maxMinRightLimits.Item2 - ROIAnnotation.Width / 2;
-                            if(rightNew > 0)
-                                ROIAnnotation.X = rightNew;
-                            else
-                                ROIAnnotation.X = ROIAnnotation.Width / 2;
-                        }
+                        Double rightNew = maxMinRightLimits.Item2 - ROIAnnotation.Width / 2;
+                        if(rightNew > 0)
+                            ROIAnnotation.X = rightNew;
+                        else
+                            ROIAnnotation.X = ROIAnnotation.Width / 2;
                     }
                 }
             }
@@ -201,11 +199,12 @@ namespace Robo2DataDisplay
                         }
                         else if(RightBoundedToMax)
                         {
-                            bool unused;
-                            var maxMinRightLimits = plotPanel.GetMinMaxXDataValue(out unused);
-                            if(ROIAnnotation.Right > maxMinRightLimits.Item2)
+                            bool empty;
+                            var maxMinRightLimits = plotPanel.GetMinMaxXDataValue(out empty);
+                            if(!empty && ROIAnnotation.Right > maxMinRightLimits.Item2)
                             {
-                                ROIAnnotation.X = maxMinRightLimits.Item2;
+                                // X is the centre, so the right edge lands on the last sample.
+                                ROIAnnotation.X = maxMinRightLimits.Item2 - ROIAnnotation.Width / 2;
                             }
                         }
                         // Left and Right are in axis units here; the panel divides by
@@ -322,18 +321,16 @@ namespace Robo2DataDisplay
             {
                 // Keeps the line vertically centred, so dragging can only move it along x.
                 LineAnnotation.Y = 0.5;
-                if(LeftBoundedToZero)
+                // Each bound holds on its own; without data there is no last sample to stop at.
+                if(LeftBoundedToZero && LineAnnotation.Left < 0)
+                    LineAnnotation.X = 0;
+                else if(RightBoundedToMax)
                 {
-                    if(LineAnnotation.Left < 0)
-                        LineAnnotation.X = 0;
-                    else if(RightBoundedToMax)
+                    bool empty;
+                    var maxMinRightLimits = plotPanel.GetMinMaxXDataValue(out empty);
+                    if(!empty && LineAnnotation.Right > maxMinRightLimits.Item2)
                     {
-                        bool unused;
-                        var maxMinRightLimits = plotPanel.GetMinMaxXDataValue(out unused);
-                        if(LineAnnotation.Right > maxMinRightLimits.Item2)
-                        {
-                            LineAnnotation.X = maxMinRightLimits.Item2;
-                        }
+                        LineAnnotation.X = maxMinRightLimits.Item2;
                     }
                 }
 
@@ -346,20 +343,17 @@ namespace Robo2DataDisplay
                     posChanged = false;
                     if(EvtPosFinished != null)
                     {
-                        if(LeftBoundedToZero)
+                        if(LeftBoundedToZero && LineAnnotation.X < 0)
                         {
-                            if(LineAnnotation.X < 0)
+                            LineAnnotation.X = 0;
+                        }
+                        else if(RightBoundedToMax)
+                        {
+                            bool empty;
+                            var maxMinRightLimits = plotPanel.GetMinMaxXDataValue(out empty);
+                            if(!empty && LineAnnotation.Right > maxMinRightLimits.Item2)
                             {
-                                LineAnnotation.X = 0;
-                            }
-                            else if(RightBoundedToMax)
-                            {
-                                bool unused;
-                                var maxMinRightLimits = plotPanel.GetMinMaxXDataValue(out unused);
-                                if(LineAnnotation.Right > maxMinRightLimits.Item2)
-                                {
-                                    LineAnnotation.X = maxMinRightLimits.Item2;
-                                }
+                                LineAnnotation.X = maxMinRightLimits.Item2;
                             }
                         }
                         // X is reported in axis units; OnLineCursorEvtPosFinished converts it to

@@ -112,8 +112,12 @@ namespace Robo2DataDisplay
             {
                 // Assign the trace to a structure in Plot
                 string label = "";
-                // The trace is created in the plot before the key is stored, so a duplicate well
-                // and recording pair makes Add below throw after the trace already exists.
+                // A duplicate well and recording pair throws before a trace is created in the plot.
+                TraceKey key = new TraceKey(wellID, recordingID);
+                if (this.channels[chID] != null && this.channels[chID].ContainsKey(key))
+                {
+                    throw new ArgumentException("The channel already holds a trace of this well and recording.");
+                }
                 int traceID = this.AddTrace(label, this.propGUI.GetNextUnusedColor());
 
                 // Trace visibility is set per style; Marker hides the line and shows only markers.
@@ -138,7 +142,6 @@ namespace Robo2DataDisplay
                 }
 
                 // Store the traceID internally
-                TraceKey key = new TraceKey(wellID, recordingID);
                 // First trace for this channel replaces the null placeholder left by AddChannel.
                 if (this.channels[chID] == null)
                 {

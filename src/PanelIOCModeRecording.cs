@@ -185,6 +185,7 @@ namespace Robo2DataDisplay
         private double zoomBoxUndoXSpan;
         private double zoomBoxUndoYMin;
         private double zoomBoxUndoYSpan;
+        private bool zoomBoxUndoSaved;
         private decimal nudYMaxUndo;
         #endregion
         #region constructor
@@ -418,6 +419,7 @@ namespace Robo2DataDisplay
                 zoomBoxUndoXSpan = plot.XAxes[xAxisID].Span;
                 zoomBoxUndoYMin = plot.YAxes[yAxisID].Min;
                 zoomBoxUndoYSpan = plot.YAxes[yAxisID].Span;
+                zoomBoxUndoSaved = true;
                 plot.ToolBarAdapter.DoButtonClickZoomBox();
             }
             else
@@ -433,6 +435,9 @@ namespace Robo2DataDisplay
         }
         private void OnButtonZoomUndoClick(object sender, EventArgs e)
         {
+            // Before the zoom box was first switched on there is no view to return to.
+            if (!zoomBoxUndoSaved)
+                return;
             plot.XAxes[xAxisID].Min = zoomBoxUndoXMin;
             plot.XAxes[xAxisID].Span = zoomBoxUndoXSpan;
             plot.YAxes[yAxisID].Min = zoomBoxUndoYMin;

@@ -18,6 +18,8 @@ namespace Robo2DataDisplay
         /// length. Flags belong to each instance, while the palette is shared by all instances.
         /// </summary>
         private bool[] usedColor = new bool[15];
+        /// <summary>Blacks handed out while every palette colour was taken.</summary>
+        private int extraBlackCount;
 
         public PropertyGUI()
         {
@@ -118,19 +120,24 @@ namespace Robo2DataDisplay
                     return plotTraceColors[i];
                 }
             }
-            // When all 15 colours are taken, Black is returned without marking anything. It then
-            // matches palette entry 0, so freeing it later clears the flag of the first trace that
-            // really got Black.
+            // When all 15 colours are taken, Black is returned and counted, so freeing it later
+            // does not clear the flag of the first trace that really got Black.
+            extraBlackCount++;
             return Color.Black;
         }
 
         /// <summary>
-        /// Frees only the first palette slot whose colour equals the argument. A colour not in the
-        /// palette is ignored. Color equality also compares named state, so an ARGB-built black
-        /// does not match Color.Black.
+        /// Frees an extra Black first, else only the first palette slot whose colour equals the
+        /// argument. A colour not in the palette is ignored. Color equality also compares named
+        /// state, so an ARGB-built black does not match Color.Black.
         /// </summary>
         public void ResetUsedColor(Color color)
         {
+            if (color == Color.Black && extraBlackCount > 0)
+            {
+                extraBlackCount--;
+                return;
+            }
             for (int i = 0; i < plotTraceColors.Length; i++)
             {
                 if (plotTraceColors[i] == color)
@@ -146,6 +153,7 @@ namespace Robo2DataDisplay
         /// </summary>
         public void ResetUsedColor()
         {
+            extraBlackCount = 0;
             for (int i = 0; i < usedColor.Length; i++)
             {
                 usedColor[i] = false;

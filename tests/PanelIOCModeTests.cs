@@ -121,6 +121,9 @@ public class PanelIOCModeTests
         var plot = PanelParts.PlotOf(panel);
         panel.AddChannel(1);
         panel.AddRawDataSegment(1, 1, 1, 0, new[] { -55, 200 }, 100);
+        double ySpan = plot.YAxes[0].Span;
+        PanelParts.Click(panel, "Undo Zoom");
+        Assert.Equal(ySpan, plot.YAxes[0].Span);
 
         PanelParts.Click(panel, "Start/Stop X Axis tracking");
         Assert.True(panel.IsXAxisTrackingEnabled());

@@ -83,6 +83,46 @@ public class PanelIOCTests
     }
 
     [Fact]
+    public void CursorsBoundedToTheMaximumAloneStopAtTheLastSample()
+    {
+        var panel = new PanelIOCModeRecording(new PropertyGUIMode());
+        var plot = PanelParts.PlotOf(panel);
+        var rois = new List<PanelIOC.ROICursorEventArgs>();
+        var lines = new List<PanelIOC.LineCursorEventArgs>();
+        panel.EvtROICursor += (sender, e) => rois.Add(e);
+        panel.EvtLineCursor += (sender, e) => lines.Add(e);
+        panel.RoiCursorsRightBoundedToMax = true;
+        panel.LineCursorsRightBoundedToMax = true;
+        panel.AddROICursor(1, Color.Red, 0, 20, true);
+        panel.AddLineCursor(Color.Red, 10, true);
+        var roi = plot.Annotations[0];
+        var line = plot.Annotations[1];
+
+        // Without data there is no last sample, and a drag stays where it was let go.
+        roi.X = 500;
+        roi.ReleaseMouse();
+        line.X = 500;
+        line.ReleaseMouse();
+        Assert.Equal(510, rois.Single().Right);
+        Assert.Equal(500, lines.Single().X);
+
+        panel.AddChannel(1);
+        panel.AddRawDataSegment(1, 1, 1, 0, new[] { 0, 0 }, 100);
+        roi.X = 200;
+        line.X = 200;
+        Assert.Equal(100, roi.Right);
+        Assert.Equal(100, line.X);
+
+        // The data shrinks before the mouse is let go: the release bounds the cursors again.
+        panel.ReplaceTrace(1, 1, 1, new List<int> { 0, 0 }, 40);
+        roi.ReleaseMouse();
+        line.ReleaseMouse();
+        Assert.Equal(20, rois[1].Left);
+        Assert.Equal(40, rois[1].Right);
+        Assert.Equal(40, lines[1].X);
+    }
+
+    [Fact]
     public void LineCursorsTakeTheSmallestFreeIdAndReportADragInSourceUnits()
     {
         var panel = NewPanel();

@@ -69,6 +69,20 @@ public class SettingsAndControlsTests
         box.Text = "many mV";
         PanelParts.Press(box, Keys.Return);
         Assert.Equal(-10, box.Value);
+
+        // Leaving the box with the mouse takes the typed number too.
+        var next = new TextBox();
+        using (var form = new Form())
+        {
+            form.Controls.Add(box);
+            form.Controls.Add(next);
+            form.Show();
+            box.Focus();
+            box.Text = "37 mV";
+            next.Focus();
+            Assert.Equal(37, box.Value);
+            Assert.Equal("37 mV", box.Text);
+        }
     }
 
     [Fact]
