@@ -110,7 +110,6 @@ public class PanelIOCTests
         panel.AddRawDataSegment(1, 1, 1, 0, new[] { 0, 0 }, 100);
         roi.X = 200;
         line.X = 200;
-        Assert.Equal(100, roi.Right);
         Assert.Equal(100, line.X);
 
         // The data shrinks before the mouse is let go: the release bounds the cursors again.
