@@ -372,7 +372,7 @@ namespace Robo2DataDisplay
         protected PlotToolBarStandard plotToolBar;
         private PlotToolBarButton ioToolBarCopy;
         private PlotToolBarButton ioToolBarSave;
-        private PlotToolBarButton plotToolBarButton18;
+        private PlotToolBarButton ioToolBarSeparator;
         private PlotToolBarButton ioToolBarPrint;
         private PlotToolBarButton ioToolBarPreview;
         private ImageList imageListIOToolbar;
@@ -504,9 +504,9 @@ namespace Robo2DataDisplay
             //
             this.ioToolBarSave = new Iocomp.Classes.PlotToolBarButton();
             //
-            // plotToolBarButton18
+            // ioToolBarSeparator
             //
-            this.plotToolBarButton18 = new Iocomp.Classes.PlotToolBarButton();
+            this.ioToolBarSeparator = new Iocomp.Classes.PlotToolBarButton();
             //
             // ioToolBarPrint
             //
@@ -528,7 +528,7 @@ namespace Robo2DataDisplay
                                  System.Windows.Forms.ToolBarButton[] {
                                                                     this.ioToolBarCopy,
                                                                     this.ioToolBarSave,
-                                                                    this.plotToolBarButton18,
+                                                                    this.ioToolBarSeparator,
                                                                     this.ioToolBarPrint,
                                                                     this.ioToolBarPreview});
             this.plotToolBar.DropDownArrows = true;
@@ -562,14 +562,14 @@ namespace Robo2DataDisplay
             this.ioToolBarSave.ToolTipText = "Save";
             this.ioToolBarSave.LoadingEnd();
             // 
-            // plotToolBarButton18
+            // ioToolBarSeparator
             // 
-            this.plotToolBarButton18.LoadingBegin();
-            this.plotToolBarButton18.Command = Iocomp.Types.PlotToolBarCommandStyle.None;
-            this.plotToolBarButton18.Enabled = false;
-            this.plotToolBarButton18.Name = "plotToolBarButton18";
-            this.plotToolBarButton18.Style = System.Windows.Forms.ToolBarButtonStyle.Separator;
-            this.plotToolBarButton18.LoadingEnd();
+            this.ioToolBarSeparator.LoadingBegin();
+            this.ioToolBarSeparator.Command = Iocomp.Types.PlotToolBarCommandStyle.None;
+            this.ioToolBarSeparator.Enabled = false;
+            this.ioToolBarSeparator.Name = "ioToolBarSeparator";
+            this.ioToolBarSeparator.Style = System.Windows.Forms.ToolBarButtonStyle.Separator;
+            this.ioToolBarSeparator.LoadingEnd();
             // 
             // ioToolBarPrint
             // 

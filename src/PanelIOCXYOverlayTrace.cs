@@ -73,11 +73,11 @@ namespace Robo2DataDisplay
         protected PlotToolBarStandard plotToolBar;
 
         private PlotToolBarButton ioToolBarDataCursor;
-        private PlotToolBarButton plotToolBarButton13;
+        private PlotToolBarButton ioToolBarSeparator1;
         private PlotToolBarButton ioToolBarEdit;
-        private PlotToolBarButton plotToolBarButton15;
+        private PlotToolBarButton ioToolBarSeparator2;
         private PlotToolBarButton ioToolBarSave;
-        private PlotToolBarButton plotToolBarButton18;
+        private PlotToolBarButton ioToolBarSeparator3;
         private PlotToolBarButton ioToolBarPrint;
         private PlotToolBarButton ioToolBarPreview;
 
@@ -110,11 +110,11 @@ namespace Robo2DataDisplay
             this.plotToolBar.Hide();
 
             this.ioToolBarDataCursor = new Iocomp.Classes.PlotToolBarButton();
-            this.plotToolBarButton13 = new Iocomp.Classes.PlotToolBarButton();
+            this.ioToolBarSeparator1 = new Iocomp.Classes.PlotToolBarButton();
             this.ioToolBarEdit = new Iocomp.Classes.PlotToolBarButton();
-            this.plotToolBarButton15 = new Iocomp.Classes.PlotToolBarButton();
+            this.ioToolBarSeparator2 = new Iocomp.Classes.PlotToolBarButton();
             this.ioToolBarSave = new Iocomp.Classes.PlotToolBarButton();
-            this.plotToolBarButton18 = new Iocomp.Classes.PlotToolBarButton();
+            this.ioToolBarSeparator3 = new Iocomp.Classes.PlotToolBarButton();
             this.ioToolBarPrint = new Iocomp.Classes.PlotToolBarButton();
             this.ioToolBarPreview = new Iocomp.Classes.PlotToolBarButton();
             this.imageListIOToolbar = new System.Windows.Forms.ImageList();
@@ -125,11 +125,11 @@ namespace Robo2DataDisplay
             // the toolbar.
             this.plotToolBar.Buttons.AddRange(new System.Windows.Forms.ToolBarButton[] {
             this.ioToolBarDataCursor,
-            this.plotToolBarButton13,
+            this.ioToolBarSeparator1,
             this.ioToolBarEdit,
-            this.plotToolBarButton15,
+            this.ioToolBarSeparator2,
             this.ioToolBarSave,
-            this.plotToolBarButton18,
+            this.ioToolBarSeparator3,
             this.ioToolBarPrint,
             this.ioToolBarPreview});
             this.plotToolBar.DropDownArrows = true;
@@ -154,14 +154,14 @@ namespace Robo2DataDisplay
             this.ioToolBarDataCursor.ToolTipText = "Data Cursor";
             this.ioToolBarDataCursor.LoadingEnd();
             // 
-            // plotToolBarButton13
+            // ioToolBarSeparator1
             // 
-            this.plotToolBarButton13.LoadingBegin();
-            this.plotToolBarButton13.Command = Iocomp.Types.PlotToolBarCommandStyle.None;
-            this.plotToolBarButton13.Enabled = false;
-            this.plotToolBarButton13.Name = "plotToolBarButton13";
-            this.plotToolBarButton13.Style = System.Windows.Forms.ToolBarButtonStyle.Separator;
-            this.plotToolBarButton13.LoadingEnd();
+            this.ioToolBarSeparator1.LoadingBegin();
+            this.ioToolBarSeparator1.Command = Iocomp.Types.PlotToolBarCommandStyle.None;
+            this.ioToolBarSeparator1.Enabled = false;
+            this.ioToolBarSeparator1.Name = "ioToolBarSeparator1";
+            this.ioToolBarSeparator1.Style = System.Windows.Forms.ToolBarButtonStyle.Separator;
+            this.ioToolBarSeparator1.LoadingEnd();
             // 
             // ioToolBarEdit
             // 
@@ -172,14 +172,14 @@ namespace Robo2DataDisplay
             this.ioToolBarEdit.ToolTipText = "Edit";
             this.ioToolBarEdit.LoadingEnd();
             // 
-            // plotToolBarButton15
+            // ioToolBarSeparator2
             // 
-            this.plotToolBarButton15.LoadingBegin();
-            this.plotToolBarButton15.Command = Iocomp.Types.PlotToolBarCommandStyle.None;
-            this.plotToolBarButton15.Enabled = false;
-            this.plotToolBarButton15.Name = "plotToolBarButton15";
-            this.plotToolBarButton15.Style = System.Windows.Forms.ToolBarButtonStyle.Separator;
-            this.plotToolBarButton15.LoadingEnd();
+            this.ioToolBarSeparator2.LoadingBegin();
+            this.ioToolBarSeparator2.Command = Iocomp.Types.PlotToolBarCommandStyle.None;
+            this.ioToolBarSeparator2.Enabled = false;
+            this.ioToolBarSeparator2.Name = "ioToolBarSeparator2";
+            this.ioToolBarSeparator2.Style = System.Windows.Forms.ToolBarButtonStyle.Separator;
+            this.ioToolBarSeparator2.LoadingEnd();
             // 
             // ioToolBarSave
             // 
@@ -190,14 +190,14 @@ namespace Robo2DataDisplay
             this.ioToolBarSave.ToolTipText = "Save";
             this.ioToolBarSave.LoadingEnd();
             // 
-            // plotToolBarButton18
+            // ioToolBarSeparator3
             // 
-            this.plotToolBarButton18.LoadingBegin();
-            this.plotToolBarButton18.Command = Iocomp.Types.PlotToolBarCommandStyle.None;
-            this.plotToolBarButton18.Enabled = false;
-            this.plotToolBarButton18.Name = "plotToolBarButton18";
-            this.plotToolBarButton18.Style = System.Windows.Forms.ToolBarButtonStyle.Separator;
-            this.plotToolBarButton18.LoadingEnd();
+            this.ioToolBarSeparator3.LoadingBegin();
+            this.ioToolBarSeparator3.Command = Iocomp.Types.PlotToolBarCommandStyle.None;
+            this.ioToolBarSeparator3.Enabled = false;
+            this.ioToolBarSeparator3.Name = "ioToolBarSeparator3";
+            this.ioToolBarSeparator3.Style = System.Windows.Forms.ToolBarButtonStyle.Separator;
+            this.ioToolBarSeparator3.LoadingEnd();
             // 
             // ioToolBarPrint
             // 
