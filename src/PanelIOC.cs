@@ -596,20 +596,20 @@ namespace Robo2DataDisplay
             this.imageListIOToolbar.TransparentColor = System.Drawing.Color.Transparent;
             // The order of these Add calls fixes the ImageIndex values used by the buttons, so
             // inserting or reordering images shifts them.
-            this.imageListIOToolbar.Images.Add((Image)new Bitmap(Resources.IOToolbarPlay));
-            this.imageListIOToolbar.Images.Add((Image)new Bitmap(Resources.IOToolbarPause));
-            this.imageListIOToolbar.Images.Add((Image)new Bitmap(Resources.IOToolbarAxesScroll));
-            this.imageListIOToolbar.Images.Add((Image)new Bitmap(Resources.IOToolBarAxesZoom));
-            this.imageListIOToolbar.Images.Add((Image)new Bitmap(Resources.IOToolBarZoomOut));
-            this.imageListIOToolbar.Images.Add((Image)new Bitmap(Resources.IOToolBarZoomIn));
-            this.imageListIOToolbar.Images.Add((Image)new Bitmap(Resources.IOToolBarSelect));
-            this.imageListIOToolbar.Images.Add((Image)new Bitmap(Resources.IOToolBarZoomBox));
-            this.imageListIOToolbar.Images.Add((Image)new Bitmap(Resources.IOToolBarDataCursor));
-            this.imageListIOToolbar.Images.Add((Image)new Bitmap(Resources.IOToolBarPageSetup));
-            this.imageListIOToolbar.Images.Add((Image)new Bitmap(Resources.IOToolBarCopyToClipboard));
-            this.imageListIOToolbar.Images.Add((Image)new Bitmap(Resources.IOToolBarSave));
-            this.imageListIOToolbar.Images.Add((Image)new Bitmap(Resources.IOToolBarPrint));
-            this.imageListIOToolbar.Images.Add((Image)new Bitmap(Resources.IOToolBarPrintPreview));
+            this.imageListIOToolbar.Images.Add(new Bitmap(Resources.IOToolbarPlay));
+            this.imageListIOToolbar.Images.Add(new Bitmap(Resources.IOToolbarPause));
+            this.imageListIOToolbar.Images.Add(new Bitmap(Resources.IOToolbarAxesScroll));
+            this.imageListIOToolbar.Images.Add(new Bitmap(Resources.IOToolBarAxesZoom));
+            this.imageListIOToolbar.Images.Add(new Bitmap(Resources.IOToolBarZoomOut));
+            this.imageListIOToolbar.Images.Add(new Bitmap(Resources.IOToolBarZoomIn));
+            this.imageListIOToolbar.Images.Add(new Bitmap(Resources.IOToolBarSelect));
+            this.imageListIOToolbar.Images.Add(new Bitmap(Resources.IOToolBarZoomBox));
+            this.imageListIOToolbar.Images.Add(new Bitmap(Resources.IOToolBarDataCursor));
+            this.imageListIOToolbar.Images.Add(new Bitmap(Resources.IOToolBarPageSetup));
+            this.imageListIOToolbar.Images.Add(new Bitmap(Resources.IOToolBarCopyToClipboard));
+            this.imageListIOToolbar.Images.Add(new Bitmap(Resources.IOToolBarSave));
+            this.imageListIOToolbar.Images.Add(new Bitmap(Resources.IOToolBarPrint));
+            this.imageListIOToolbar.Images.Add(new Bitmap(Resources.IOToolBarPrintPreview));
             //---------------
             this.Controls.Add(plotToolBar);
             #endregion
@@ -855,8 +855,7 @@ namespace Robo2DataDisplay
             {
                 // Returns a copy, so callers cannot add or remove entries in the traces
                 // dictionary.
-                var traceIDs = new List<int>(traces.Keys);
-                return traceIDs;
+                return new List<int>(traces.Keys);
             }
         }
 
@@ -961,8 +960,8 @@ namespace Robo2DataDisplay
         {
             if(roiCursors.ContainsKey(id))
             {
-                roiCursors[id].Left = left * xAxisUnitFactor; ;
-                roiCursors[id].Right = right * xAxisUnitFactor; ;
+                roiCursors[id].Left = left * xAxisUnitFactor;
+                roiCursors[id].Right = right * xAxisUnitFactor;
             }
         }
 
@@ -1006,7 +1005,7 @@ namespace Robo2DataDisplay
 
         private void OnLineCursorEvtPosFinished(object sender, LineCursor.PosChangedEventArgs e)
         {
-            long x = (long)(e.X / this.xAxisUnitFactor); ;
+            long x = (long)(e.X / this.xAxisUnitFactor);
             if(EvtLineCursor != null)
             {
                 EvtLineCursor(this, new LineCursorEventArgs(e.ID, x));
@@ -1084,7 +1083,7 @@ namespace Robo2DataDisplay
             RemoveMarkers();
         }
 
-        /// <summary>Returns true if a trace has been defined for this TraceID.</summary>
+        /// <summary>Returns true if a trace has been defined for this traceID.</summary>
         /// <param name="traceID">Trace ID</param>
         /// <returns></returns>
         protected bool HasTrace(int traceID)
@@ -1099,10 +1098,10 @@ namespace Robo2DataDisplay
         protected int AddTrace(string label, Color color)
         {
             // Reuses the smallest free ID, so the ID of a removed trace can be given to a new one.
-            int TraceID = 0;
-            while(HasTrace(TraceID)) TraceID++;
-            AddTrace(TraceID, label, color, false, true, false);
-            return TraceID;
+            int traceID = 0;
+            while(HasTrace(traceID)) traceID++;
+            AddTrace(traceID, label, color, false, true, false);
+            return traceID;
         }
 
         /// <summary>Add a xy-trace. This requires the xy-trace class of IOComp.</summary>
@@ -1111,10 +1110,10 @@ namespace Robo2DataDisplay
         /// <returns></returns>
         protected int AddTraceXY(string label, Color color)
         {
-            int TraceID = 0;
-            while(HasTrace(TraceID)) TraceID++;
-            AddTrace(TraceID, label, color, false, true, false, true);
-            return TraceID;
+            int traceID = 0;
+            while(HasTrace(traceID)) traceID++;
+            AddTrace(traceID, label, color, false, true, false, true);
+            return traceID;
         }
 
         /// <summary>Add trace with user defined ID.</summary>
@@ -1171,9 +1170,7 @@ namespace Robo2DataDisplay
                 markerChannel.Trace.Visible = false;
                 markerChannel.Markers.Visible = true;
                 //---
-                PlotMarkerStyle plotMarkerStyle = new PlotMarkerStyle();
-                plotMarkerStyle = PlotMarkerStyle.Circle;
-                markerChannel.Markers.Style = plotMarkerStyle;
+                markerChannel.Markers.Style = PlotMarkerStyle.Circle;
                 //---
                 markerChannel.DrawCustomDataPointAttributes = false;
                 markerChannel.UserCanEdit = false;
@@ -1224,12 +1221,11 @@ namespace Robo2DataDisplay
         /// <summary>Remove all traces.</summary>
         protected virtual void RemoveTraces()
         {
-            int key;
             foreach(var ch in this.traces)
             {
                 // Only markers is changed inside the loop. traces is cleared after the loop, so
                 // the enumeration stays valid.
-                key = ch.Key;
+                int key = ch.Key;
                 plot.Channels.Remove(traces[key]);
                 if(markers.ContainsKey(key)) RemoveMarker(key);
             }
@@ -1247,9 +1243,7 @@ namespace Robo2DataDisplay
             markerChannel.Trace.Visible = false;
             markerChannel.Markers.Visible = true;
             //---
-            PlotMarkerStyle plotMarkerStyle = new PlotMarkerStyle();
-            plotMarkerStyle = PlotMarkerStyle.Circle;
-            markerChannel.Markers.Style = plotMarkerStyle;
+            markerChannel.Markers.Style = PlotMarkerStyle.Circle;
             //---
             markerChannel.DrawCustomDataPointAttributes = false;
             markerChannel.UserCanEdit = false;
@@ -1575,18 +1569,16 @@ namespace Robo2DataDisplay
         {
             if(sender is PlotXAxis)
             {
+                // test if X axis changed
+                if((lastXMin != xAxis.Min) || (lastXMax != xAxis.Max))
                 {
-                    // test if X axis changed
-                    if((lastXMin != xAxis.Min) || (lastXMax != xAxis.Max))
+                    // Stored before raising the event, so a handler that changes the axis
+                    // again is compared against the new range.
+                    lastXMin = xAxis.Min;
+                    lastXMax = xAxis.Max;
+                    if(EvtXAxisBoundsChanged != null)
                     {
-                        // Stored before raising the event, so a handler that changes the axis
-                        // again is compared against the new range.
-                        lastXMin = xAxis.Min;
-                        lastXMax = xAxis.Max;
-                        if(EvtXAxisBoundsChanged != null)
-                        {
-                            EvtXAxisBoundsChanged(new BoundsChangedEventArgs(xAxis.Min, xAxis.Max));
-                        }
+                        EvtXAxisBoundsChanged(new BoundsChangedEventArgs(xAxis.Min, xAxis.Max));
                     }
                 }
             }
