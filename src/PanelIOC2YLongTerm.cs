@@ -112,7 +112,7 @@ namespace Robo2DataDisplay
             ToolBarNudYMaxValue = (int)obj.Max;
         }
 
-        private void PanelIOC2YLongTermEvtY2AxisBoundsChanged(Robo2DataDisplay.PanelIOC.BoundsChangedEventArgs obj)
+        private void PanelIOC2YLongTermEvtY2AxisBoundsChanged(BoundsChangedEventArgs obj)
         {
             ToolBarNudY2MinValue = (int)obj.Min;
             ToolBarNudY2MaxValue = (int)obj.Max;
@@ -275,7 +275,7 @@ namespace Robo2DataDisplay
             nudYMin.NumericUpDownWithEnter.Maximum = 10000000;
             nudYMin.NumericUpDownWithEnter.Minimum = -10000000;
             nudYMin.NumericUpDownWithEnter.Value = -1000;
-            nudYMin.NumericUpDownWithEnter.Increment = 10;
+            nudYMin.NumericUpDownWithEnter.Increment = nudYMinMaxIncrement;
             nudYMin.NumericUpDownWithEnter.ValueChanged += new EventHandler(this.OnNudYMinValueChanged);
             nudYMin.NumericUpDownWithEnter.Validating += new System.ComponentModel.CancelEventHandler(this.OnNudYMinValidating);
             this.AddToolStripItem(toolStripIndex, nudYMin);
@@ -289,7 +289,7 @@ namespace Robo2DataDisplay
             nudYMax.NumericUpDownWithEnter.Maximum = 10000000;
             nudYMax.NumericUpDownWithEnter.Minimum = -10000000;
             nudYMax.NumericUpDownWithEnter.Value = 0;
-            nudYMax.NumericUpDownWithEnter.Increment = 10;
+            nudYMax.NumericUpDownWithEnter.Increment = nudYMinMaxIncrement;
             nudYMax.NumericUpDownWithEnter.ValueChanged += new EventHandler(this.OnNudYMaxValueChanged);
             nudYMax.NumericUpDownWithEnter.Validating += new System.ComponentModel.CancelEventHandler(this.OnNudYMaxValidating);
             this.AddToolStripItem(toolStripIndex, nudYMax);
@@ -307,7 +307,7 @@ namespace Robo2DataDisplay
             nudY2Min.NumericUpDownWithEnter.Maximum = 10000000;
             nudY2Min.NumericUpDownWithEnter.Minimum = -10000000;
             nudY2Min.NumericUpDownWithEnter.Value = -1000;
-            nudY2Min.NumericUpDownWithEnter.Increment = 1;
+            nudY2Min.NumericUpDownWithEnter.Increment = nudY2MinMaxIncrement;
             nudY2Min.NumericUpDownWithEnter.ValueChanged += new EventHandler(this.OnNudY2MinValueChanged);
             nudY2Min.NumericUpDownWithEnter.Validating += new System.ComponentModel.CancelEventHandler(this.OnNudY2MinValidating);
             this.AddToolStripItem(toolStripIndex, nudY2Min);
@@ -321,7 +321,7 @@ namespace Robo2DataDisplay
             nudY2Max.NumericUpDownWithEnter.Maximum = 10000000;
             nudY2Max.NumericUpDownWithEnter.Minimum = -10000000;
             nudY2Max.NumericUpDownWithEnter.Value = 0;
-            nudY2Max.NumericUpDownWithEnter.Increment = 1;
+            nudY2Max.NumericUpDownWithEnter.Increment = nudY2MinMaxIncrement;
             nudY2Max.NumericUpDownWithEnter.ValueChanged += new EventHandler(this.OnNudY2MaxValueChanged);
             nudY2Max.NumericUpDownWithEnter.Validating += new System.ComponentModel.CancelEventHandler(this.OnNudY2MaxValidating);
             this.AddToolStripItem(toolStripIndex, nudY2Max);
@@ -362,7 +362,7 @@ namespace Robo2DataDisplay
             {
                 // Max is never left at or below min. It is set to min plus nudY2MinMaxIncrement,
                 // which is 1, and then capped at Maximum.
-                nudY2Max.NumericUpDownWithEnter.Value = nudY2Min.NumericUpDownWithEnter.Value + Robo2DataDisplay.PanelIOC2YLongTerm.nudY2MinMaxIncrement;
+                nudY2Max.NumericUpDownWithEnter.Value = nudY2Min.NumericUpDownWithEnter.Value + nudY2MinMaxIncrement;
             }
             if (nudY2Max.NumericUpDownWithEnter.Value > nudY2Max.NumericUpDownWithEnter.Maximum)
             {
@@ -377,7 +377,7 @@ namespace Robo2DataDisplay
             {
                 // Min is never left at or above max. It is set to max minus nudY2MinMaxIncrement,
                 // and then floored at Minimum.
-                nudY2Min.NumericUpDownWithEnter.Value = nudY2Max.NumericUpDownWithEnter.Value - Robo2DataDisplay.PanelIOC2YLongTerm.nudY2MinMaxIncrement;
+                nudY2Min.NumericUpDownWithEnter.Value = nudY2Max.NumericUpDownWithEnter.Value - nudY2MinMaxIncrement;
             }
             if (nudY2Min.NumericUpDownWithEnter.Value < nudY2Min.NumericUpDownWithEnter.Minimum)
             {
@@ -393,7 +393,7 @@ namespace Robo2DataDisplay
             if (nudYMax.NumericUpDownWithEnter.Value <= nudYMin.NumericUpDownWithEnter.Value)
             {
                 // Max is raised to min plus 10 when the entry would not exceed min.
-                nudYMax.NumericUpDownWithEnter.Value = nudYMin.NumericUpDownWithEnter.Value + Robo2DataDisplay.PanelIOC2YLongTerm.nudYMinMaxIncrement;
+                nudYMax.NumericUpDownWithEnter.Value = nudYMin.NumericUpDownWithEnter.Value + nudYMinMaxIncrement;
             }
             if (nudYMax.NumericUpDownWithEnter.Value > nudYMax.NumericUpDownWithEnter.Maximum)
             {
@@ -407,7 +407,7 @@ namespace Robo2DataDisplay
             if (nudYMin.NumericUpDownWithEnter.Value >= nudYMax.NumericUpDownWithEnter.Value)
             {
                 // Min is lowered to max minus 10 when the entry would not stay below min.
-                nudYMin.NumericUpDownWithEnter.Value = nudYMax.NumericUpDownWithEnter.Value - Robo2DataDisplay.PanelIOC2YLongTerm.nudYMinMaxIncrement;
+                nudYMin.NumericUpDownWithEnter.Value = nudYMax.NumericUpDownWithEnter.Value - nudYMinMaxIncrement;
             }
             if (nudYMin.NumericUpDownWithEnter.Value < nudYMin.NumericUpDownWithEnter.Minimum)
             {
@@ -483,7 +483,7 @@ namespace Robo2DataDisplay
         public void EnableTrackYMin(bool enable)
         {
             buttonTrackYMin.Checked = enable;
-            if (enable == true)
+            if (enable)
             {
                 // The box is disabled while tracking so manual edits cannot compete with automatic
                 // updates.
@@ -513,7 +513,7 @@ namespace Robo2DataDisplay
         {
             buttonTrackYMax.Checked = trackingOn;
 
-            if (trackingOn == true)
+            if (trackingOn)
             {
                 nudYMax.Enabled = false;
                 enableMax = true; 
@@ -559,7 +559,7 @@ namespace Robo2DataDisplay
                 // of 10 gives -6.5, then -7, then -70.
                 nudYMin.NumericUpDownWithEnter.Value = (int)Math.Floor((min2 * yAxisUnitFactor) / inc) * inc;
             }
-            catch (ArgumentOutOfRangeException exp)
+            catch (ArgumentOutOfRangeException)
             {
                 // NumericUpDown.Value throws ArgumentOutOfRangeException outside Minimum..Maximum.
                 // In that case the box is pinned to its Minimum, which raises ValueChanged and
@@ -590,7 +590,7 @@ namespace Robo2DataDisplay
                 // increment of 10 gives 1240.
                 nudYMax.NumericUpDownWithEnter.Value = (int)Math.Ceiling((max2 * yAxisUnitFactor) / inc) * inc;
             }
-            catch (ArgumentOutOfRangeException exp)
+            catch (ArgumentOutOfRangeException)
             {
                 // Out-of-range values pin the box to its Maximum instead of throwing.
                 nudYMax.NumericUpDownWithEnter.Value = nudYMax.NumericUpDownWithEnter.Maximum;
@@ -618,7 +618,7 @@ namespace Robo2DataDisplay
                 // The value is rounded down to a multiple of the y2 increment, which is 1.
                 nudY2Min.NumericUpDownWithEnter.Value = (int)Math.Floor((min2 * y2AxisUnitFactor) / inc) * inc;
             }
-            catch (ArgumentOutOfRangeException exp)
+            catch (ArgumentOutOfRangeException)
             {
                 nudY2Min.NumericUpDownWithEnter.Value = nudY2Min.NumericUpDownWithEnter.Minimum;
             }
@@ -644,7 +644,7 @@ namespace Robo2DataDisplay
             {
                 nudY2Max.NumericUpDownWithEnter.Value = (int)Math.Ceiling((max2 * y2AxisUnitFactor) / inc) * inc;
             }
-            catch (ArgumentOutOfRangeException exp)
+            catch (ArgumentOutOfRangeException)
             {
                 nudY2Max.NumericUpDownWithEnter.Value = nudY2Max.NumericUpDownWithEnter.Maximum;
             }
@@ -668,14 +668,14 @@ namespace Robo2DataDisplay
         private void OnNudYMinValueChanged(object sender, EventArgs e)
         {
             // y1 axis specific stuff
-            double yAxisMinValueChange = ((double)plot.YAxes[this.yAxisID].Min / this.yAxisUnitFactor) - ((double)((NumericUpDown)sender).Value / this.yAxisUnitFactor);
+            double yAxisMinValueChange = (plot.YAxes[this.yAxisID].Min / this.yAxisUnitFactor) - ((double)((NumericUpDown)sender).Value / this.yAxisUnitFactor);
             // The new span keeps the axis max fixed: new span = old span + (old min − new min).
             // Example with a factor of 1: min 0, span 100 and a new min of -20 give a span of 120,
             // so the max stays at 100.
-            double yAxisMaxValue = (double)(plot.YAxes[this.yAxisID].Span / this.yAxisUnitFactor) + yAxisMinValueChange;
+            double yAxisSpan = plot.YAxes[this.yAxisID].Span / this.yAxisUnitFactor + yAxisMinValueChange;
 
             this.YMin = ((double)((NumericUpDown)sender).Value / this.yAxisUnitFactor);
-            this.YSpan = yAxisMaxValue;
+            this.YSpan = yAxisSpan;
 
             this.lastYMin = YMin * this.yAxisUnitFactor;
             this.lastYMax = (YMin + YSpan) * this.yAxisUnitFactor;
@@ -684,15 +684,15 @@ namespace Robo2DataDisplay
         private void OnNudYMaxValueChanged(object sender, EventArgs e)
         {
             // y axis1 specific stuff
-            double yAxisCurrentMaxValue = (double)plot.YAxes[this.yAxisID].Min / this.yAxisUnitFactor + (double)plot.YAxes[this.yAxisID].Span / this.yAxisUnitFactor;
+            double yAxisCurrentMaxValue = plot.YAxes[this.yAxisID].Min / this.yAxisUnitFactor + plot.YAxes[this.yAxisID].Span / this.yAxisUnitFactor;
             double yAxisMaxValueChange = yAxisCurrentMaxValue - ((double)((NumericUpDown)sender).Value / this.yAxisUnitFactor);
             // The new span = old span − (old max − new max), which equals new max − min. Example:
             // min 0, span 100 and a new max of 150 give a change of -50 and a span of 150.
-            double yAxisMinValue = (double)plot.YAxes[this.yAxisID].Span / this.yAxisUnitFactor - yAxisMaxValueChange;
+            double yAxisSpan = plot.YAxes[this.yAxisID].Span / this.yAxisUnitFactor - yAxisMaxValueChange;
 
             this.YMin = (double)nudYMin.NumericUpDownWithEnter.Value / this.yAxisUnitFactor;
             yAxisCurrentMaxValue = ((double)((NumericUpDown)sender).Value / this.yAxisUnitFactor);
-            this.YSpan = yAxisMinValue;
+            this.YSpan = yAxisSpan;
 
             this.lastYMin = YMin * this.yAxisUnitFactor;
             this.lastYMax = yAxisCurrentMaxValue * this.yAxisUnitFactor;
@@ -701,12 +701,12 @@ namespace Robo2DataDisplay
         private void OnNudY2MinValueChanged(object sender, EventArgs e)
         {
             // y2 axis specific stuff
-            double yAxisMinValueChange = ((double)plot.YAxes[this.y2AxisID].Min / this.y2AxisUnitFactor) - ((double)((NumericUpDown)sender).Value / this.y2AxisUnitFactor);
+            double yAxisMinValueChange = (plot.YAxes[this.y2AxisID].Min / this.y2AxisUnitFactor) - ((double)((NumericUpDown)sender).Value / this.y2AxisUnitFactor);
             // The y2 span grows by as much as the min drops, so the y2 max stays where it was.
-            double yAxisMaxValue = (double)(plot.YAxes[this.y2AxisID].Span / this.y2AxisUnitFactor) + yAxisMinValueChange;
+            double yAxisSpan = plot.YAxes[this.y2AxisID].Span / this.y2AxisUnitFactor + yAxisMinValueChange;
 
             this.Y2Min = ((double)((NumericUpDown)sender).Value / this.y2AxisUnitFactor);
-            this.Y2Span = yAxisMaxValue;
+            this.Y2Span = yAxisSpan;
 
             this.lastY2Min = Y2Min * this.y2AxisUnitFactor;
             this.lastY2Max = (Y2Min + Y2Span) * this.y2AxisUnitFactor;
@@ -715,15 +715,15 @@ namespace Robo2DataDisplay
         private void OnNudY2MaxValueChanged(object sender, EventArgs e)
         {
             // y axis2 specific stuff       
-            double yAxisCurrentMaxValue = (double)plot.YAxes[this.y2AxisID].Min / this.y2AxisUnitFactor + (double)plot.YAxes[this.y2AxisID].Span / this.y2AxisUnitFactor;
+            double yAxisCurrentMaxValue = plot.YAxes[this.y2AxisID].Min / this.y2AxisUnitFactor + plot.YAxes[this.y2AxisID].Span / this.y2AxisUnitFactor;
             double yAxisMaxValueChange = yAxisCurrentMaxValue - ((double)((NumericUpDown)sender).Value / this.y2AxisUnitFactor);
             // The y2 span becomes the new max minus the current min, so the y2 min stays where it
             // was.
-            double yAxisMinValue = (double)plot.YAxes[this.y2AxisID].Span / this.y2AxisUnitFactor - yAxisMaxValueChange;
+            double yAxisSpan = plot.YAxes[this.y2AxisID].Span / this.y2AxisUnitFactor - yAxisMaxValueChange;
 
             this.Y2Min = (double)nudY2Min.NumericUpDownWithEnter.Value / this.y2AxisUnitFactor;
             yAxisCurrentMaxValue = ((double)((NumericUpDown)sender).Value / this.y2AxisUnitFactor);
-            this.Y2Span = yAxisMinValue;
+            this.Y2Span = yAxisSpan;
 
             this.lastY2Min = Y2Min * this.y2AxisUnitFactor;
             this.lastY2Max = yAxisCurrentMaxValue * this.y2AxisUnitFactor;
@@ -797,7 +797,7 @@ namespace Robo2DataDisplay
                                 // extreme rounded to the increment.
                                 this.SetYMin(yMin, false);
                             }
-                            catch (ArgumentOutOfRangeException exp)
+                            catch (ArgumentOutOfRangeException)
                             {
                             }
                         }
@@ -807,7 +807,7 @@ namespace Robo2DataDisplay
                             {
                                 this.SetYMax(yMax, false);
                             }
-                            catch (ArgumentOutOfRangeException exp)
+                            catch (ArgumentOutOfRangeException)
                             {
                             }
                         }
