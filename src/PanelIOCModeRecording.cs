@@ -76,7 +76,7 @@ namespace Robo2DataDisplay
             }
             set
             {
-                nudYMax.NumericUpDownWithEnter.Minimum = (decimal)value;
+                nudYMax.NumericUpDownWithEnter.Minimum = value;
             }
         }
         public int ToolBarNudYMaxMaximum
@@ -87,7 +87,7 @@ namespace Robo2DataDisplay
             }
             set
             {
-                nudYMax.NumericUpDownWithEnter.Maximum = (decimal)value;
+                nudYMax.NumericUpDownWithEnter.Maximum = value;
             }
         }
 
@@ -210,9 +210,7 @@ namespace Robo2DataDisplay
 
         private void Initialize()
         {
-            int mainToolStripIndex;
-
-            mainToolStripIndex = AddToolStrip(DockStyle.Bottom, false);
+            int mainToolStripIndex = AddToolStrip(DockStyle.Bottom, false);
 
             //Track Start Stop button
             buttonTrackingStartStop = new ToolStripButton();
@@ -508,15 +506,15 @@ namespace Robo2DataDisplay
         {
             // Shift is how far the new minimum lies below the old axis minimum; adding it to the
             // span keeps the top of the axis in place.
-            double yMinShift = plot.YAxes[yAxisID].Min / yAxisUnitFactor - (double)(double)((NumericUpDown)sender).Value / yAxisUnitFactor;
-            double yMaxShift = plot.YAxes[yAxisID].Span / yAxisUnitFactor + yMinShift;
+            double yMinShift = plot.YAxes[yAxisID].Min / yAxisUnitFactor - (double)((NumericUpDown)sender).Value / yAxisUnitFactor;
+            double ySpan = plot.YAxes[yAxisID].Span / yAxisUnitFactor + yMinShift;
             // The span is held at one unit or more so the axis never collapses or turns over.
-            if (yMaxShift < 1)
+            if (ySpan < 1)
             {
-                yMaxShift = 1;
+                ySpan = 1;
             }
-            YMin = (double)(double)((NumericUpDown)sender).Value / yAxisUnitFactor;
-            YSpan = yMaxShift;
+            YMin = (double)((NumericUpDown)sender).Value / yAxisUnitFactor;
+            YSpan = ySpan;
             lastYMin = YMin * yAxisUnitFactor;
             lastYMax = (YMin + YSpan) * yAxisUnitFactor;
         }
@@ -526,17 +524,17 @@ namespace Robo2DataDisplay
             // The new span is the old span reduced by how far the maximum moved down, keeping the
             // axis minimum where it is.
             double yMaxShift = oldMax - (double)((NumericUpDownWithEnter)sender).Value / yAxisUnitFactor;
-            double yMinShift = plot.YAxes[yAxisID].Span / yAxisUnitFactor - yMaxShift;
+            double ySpan = plot.YAxes[yAxisID].Span / yAxisUnitFactor - yMaxShift;
 
             // The span is held at one unit or more, as with the minimum control.
-            if (yMinShift < 1)
+            if (ySpan < 1)
             {
-                yMinShift = 1;
+                ySpan = 1;
             }
 
             YMin = (double)nudYMin.NumericUpDownWithEnter.Value / yAxisUnitFactor;
             oldMax = (double)((NumericUpDownWithEnter)sender).Value / yAxisUnitFactor;
-            YSpan = yMinShift;
+            YSpan = ySpan;
             lastYMin = YMin * yAxisUnitFactor;
             lastYMax = oldMax * yAxisUnitFactor;
         }
@@ -572,19 +570,19 @@ namespace Robo2DataDisplay
         }
         public double GetXAxisSpan()
         {
-            return (double)plot.XAxes[xAxisID].Span / propGUI.PlotAxisXUnitFactor;
+            return plot.XAxes[xAxisID].Span / propGUI.PlotAxisXUnitFactor;
         }
         public double GetXAxisMin()
         {
-            return (double)plot.XAxes[xAxisID].Min / propGUI.PlotAxisXUnitFactor;
+            return plot.XAxes[xAxisID].Min / propGUI.PlotAxisXUnitFactor;
         }
         public double GetYAxisSpan()
         {
-            return (double)plot.YAxes[yAxisID].Span / propGUI.PlotAxisYUnitFactor;
+            return plot.YAxes[yAxisID].Span / propGUI.PlotAxisYUnitFactor;
         }
         public double GetYAxisMin()
         {
-            return (double)plot.YAxes[yAxisID].Min / propGUI.PlotAxisYUnitFactor;
+            return plot.YAxes[yAxisID].Min / propGUI.PlotAxisYUnitFactor;
         }
         public void AddRawDataSegment(int chID, int wellID, int recordingID, long timeStamp, int[] data, long tick)
         {
@@ -602,8 +600,7 @@ namespace Robo2DataDisplay
             {
                 if (channels[chID] == null)
                 {
-                    SortedDictionary<TraceKey, int> dict = new SortedDictionary<TraceKey, int>();
-                    channels[chID] = dict;
+                    channels[chID] = new SortedDictionary<TraceKey, int>();
                     traceID = AddChannelTrace(chID, wellID, recordingID);
                 }
                 else if (channels[chID].ContainsKey(key))
@@ -620,8 +617,7 @@ namespace Robo2DataDisplay
             {
                 if (channels[chID] == null)
                 {
-                    SortedDictionary<TraceKey, int> dict = new SortedDictionary<TraceKey, int>();
-                    channels[chID] = dict;
+                    channels[chID] = new SortedDictionary<TraceKey, int>();
                     traceID = AddChannelTrace(chID, wellID, recordingID);
                 }
                 else if (channels[chID].ContainsKey(key))
