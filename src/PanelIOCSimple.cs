@@ -213,8 +213,7 @@ namespace Robo2DataDisplay
         {
             // The colour comes from propGUI's unused pool. RemoveChannels resets that pool, so
             // colours start over after a clear.
-            int channel = AddTraceXY("", propGUI.GetNextUnusedColor());
-            return channel;
+            return AddTraceXY("", propGUI.GetNextUnusedColor());
         }
 
         public void RemoveChannels()

@@ -29,9 +29,9 @@ namespace Robo2DataDisplay
                 xSelection = value;
                 // Resets the axis to start at 0 with the selected span; UnitConvert.Time turns the
                 // text, such as "10 s", into the span value.
-                long xSpanInMS = UnitConvert.Time(xSelection);
+                long xSpan = UnitConvert.Time(xSelection);
                 PlotAxisXMin = 0;
-                PlotAxisXSpan = xSpanInMS;
+                PlotAxisXSpan = xSpan;
                 // The checks run in order, so the last matching unit wins; text with no known unit
                 // keeps the previous factor.
                 if (xSelection.Contains(" ms"))
